@@ -1,12 +1,11 @@
 using UnityEngine;
 
-/// <summary>GameScene, built in code as the scene and its prefabs hold it. A prefab is an inactive object.</summary>
+// GameScene as the scene and its prefabs hold it; a prefab is an inactive object.
 public static class GameScene
 {
     public static void Build()
     {
         GameObject explosion = Prefab();
-        explosion.transform.localRotation = Quaternion.Euler(new Vector3(90, 0, 0));
         explosion.AddComponent<Animator>().length = 0.5f;
         SpriteController sprite = explosion.AddComponent<SpriteController>();
 
@@ -18,14 +17,13 @@ public static class GameScene
 
         var planet = new GameObject();
         Planet homePlanet = planet.AddComponent<Planet>();
-        AddHealth(planet, 10, sprite, 3);
+        AddHealth(planet, 10, sprite).scale = 3;
         planet.AddComponent<PlanetSpin>().speed = 10;
         AddSphere(planet, 1.5f, false);
 
         GameObject bullet = Prefab();
-        Bullet shot = bullet.AddComponent<Bullet>();
-        shot.speed = 15;
-        shot.lifeTime = 2;
+        bullet.AddComponent<Bullet>().speed = 15;
+        bullet.GetComponent<Bullet>().lifeTime = 2;
         AddSphere(bullet, 0.1f, true);
 
         GameObject ship = Prefab();
@@ -48,20 +46,17 @@ public static class GameScene
         manager.startScreenUI.gameObject.AddComponent<CanvasGroup>();
         manager.startScreenAlpha = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1), new Keyframe(3, 1), new Keyframe(4, -0.1f));
         manager.endScreenUI = new GameObject().AddComponent<Canvas>();
-        manager.lives = 3;
-        manager.playRadius = 12;
+        manager.playRadius = 8;
 
         AsteroidSpawner asteroids = new GameObject().AddComponent<AsteroidSpawner>();
-        AsteroidController fragment = Asteroid(0.3f, 1, 0.5f, sprite);
-        asteroids.spawner = Asteroid(0.6f, 3, 1, sprite, fragment, fragment);
-        asteroids.spawnRate = 2;
-        asteroids.speed = 2;
-        asteroids.spawnRadius = 18;
+        AsteroidController fragment = Asteroid(0.3f, 1, sprite);
+        asteroids.spawner = Asteroid(0.6f, 3, sprite, fragment, fragment);
+        asteroids.spawnRate = asteroids.speed = 2;
         asteroids.target = planet.transform;
 
         EnemySpawner enemies = new GameObject().AddComponent<EnemySpawner>();
-        enemies.spawner = new[] { Enemy(EnemyType.Chase, 1.5f, sprite), Enemy(EnemyType.SpiralMove, 0.75f, sprite) };
-        enemies.spawnRadius = 18;
+        enemies.spawner = new[] { Enemy(EnemyType.Chase, sprite), Enemy(EnemyType.SpiralMove, sprite) };
+        enemies.spawner[0].forwardSpeed = 1.5f;
         enemies.spawnRate = 5;
     }
 
@@ -72,12 +67,12 @@ public static class GameScene
         return prefab;
     }
 
-    static void AddHealth(GameObject g, int hitPoints, SpriteController explosion, float scale)
+    static Health AddHealth(GameObject g, int hitPoints, SpriteController explosion)
     {
         Health health = g.AddComponent<Health>();
         health.hitPoints = hitPoints;
         health.explosionSprite = explosion;
-        health.scale = scale;
+        return health;
     }
 
     static void AddSphere(GameObject g, float radius, bool trigger)
@@ -87,25 +82,24 @@ public static class GameScene
         sphere.isTrigger = trigger;
     }
 
-    static AsteroidController Asteroid(float radius, int hitPoints, float scale, SpriteController explosion, params AsteroidController[] spawnOnDeath)
+    static AsteroidController Asteroid(float radius, int hitPoints, SpriteController explosion, params AsteroidController[] spawnOnDeath)
     {
         GameObject g = Prefab();
         g.AddComponent<Rigidbody>();
         AddSphere(g, radius, false);
-        AddHealth(g, hitPoints, explosion, scale);
+        AddHealth(g, hitPoints, explosion).scale = radius * 2;
         AsteroidController asteroid = g.AddComponent<AsteroidController>();
         asteroid.spawnOnDeath = spawnOnDeath;
         return asteroid;
     }
 
-    static EnemyController Enemy(EnemyType type, float forwardSpeed, SpriteController explosion)
+    static EnemyController Enemy(EnemyType type, SpriteController explosion)
     {
         GameObject g = Prefab();
         AddSphere(g, 0.5f, false);
-        AddHealth(g, 2, explosion, 1);
+        AddHealth(g, 2, explosion);
         EnemyController enemy = g.AddComponent<EnemyController>();
         enemy.type = type;
-        enemy.forwardSpeed = forwardSpeed;
         return enemy;
     }
 }

@@ -1,5 +1,5 @@
 // The host's part: loads GameScene, then plays an input script from standard input, a command a
-// line, and prints the state after each. See README.md for the commands.
+// line, and prints the state after each (see README.md).
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -14,39 +14,33 @@ string line;
 while (!Application.quitRequested && (line = Console.ReadLine()) != null)
 {
     string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-    int? frames = null;
-    bool command = false;
+    int frames = 1;
     Input.held.Clear();
     Input.mouseHeld = false;
     GameManager manager = Object.FindObjectOfType<GameManager>();
     for (int i = 0; i < words.Length; i++)
-        switch (words[i])
+        if (int.TryParse(words[i], out int count))
+            frames = count;
+        else if (Enum.TryParse(words[i], out KeyCode key))
+            Input.held.Add(key);
+        else if (words[i] == "fire")
+            Input.mouseHeld = true;
+        else if (words[i] == "mouse")
+            Input.mousePosition = new Vector3(float.Parse(words[++i]), float.Parse(words[++i]), 0);
+        else if (words[i] == "gizmos")
         {
-            case "W": case "A": case "S": case "D":
-                Input.held.Add(Enum.Parse<KeyCode>(words[i]));
-                break;
-            case "fire":
-                Input.mouseHeld = true;
-                break;
-            case "mouse":
-                Input.mousePosition = new Vector3(float.Parse(words[++i]), float.Parse(words[++i]), 0);
-                break;
-            case "restart" or "quit":
-                command = true;
-                // The end screen's buttons can be pressed only while it shows.
-                if (manager.endScreenUI.isActiveAndEnabled)
-                    if (words[i] == "restart") manager.RunScene(); else manager.QuitGame();
-                break;
-            case "gizmos":
-                command = true;
-                Engine.DrawGizmos();
-                Console.WriteLine($"gizmos: lines={Gizmos.lines.Count} rays={Gizmos.rays.Count} spheres={Gizmos.spheres.Count}");
-                break;
-            default:
-                frames = int.Parse(words[i]);
-                break;
+            frames = 0;
+            Engine.DrawGizmos();
+            Console.WriteLine($"gizmos: lines={Gizmos.lines.Count} rays={Gizmos.rays.Count} spheres={Gizmos.spheres.Count}");
         }
-    for (int f = 0; f < (frames ?? (command ? 0 : 1)); f++)
+        else
+        {
+            frames = 0;
+            // The end screen's buttons, restart and quit, can be pressed only while it shows.
+            if (manager.endScreenUI.isActiveAndEnabled)
+                if (words[i] == "quit") manager.QuitGame(); else if (words[i] == "restart") manager.RunScene();
+        }
+    for (int f = 0; f < frames; f++)
         Engine.Frame(1 / 60f);
     Console.WriteLine(State());
 }
@@ -54,12 +48,12 @@ while (!Application.quitRequested && (line = Console.ReadLine()) != null)
 static string State()
 {
     GameManager manager = Object.FindObjectOfType<GameManager>();
-    PlayerController ship = Object.FindObjectOfType<PlayerController>();
-    Planet planet = Object.FindObjectOfType<Planet>();
-    Vector3 s = ship ? ship.transform.position : new Vector3(), cam = Camera.main.transform.position;
+    Transform ship = Object.FindObjectOfType<PlayerController>()?.transform;
+    Health planet = Object.FindObjectOfType<Planet>()?.GetComponent<Health>();
+    Vector3 cam = Camera.main.transform.position;
     Canvas title = manager.startScreenUI;
-    return $"t={Time.time:F2} lives={manager.lives} planet={(planet ? planet.GetComponent<Health>().hitPoints : "destroyed")} "
-        + (ship ? $"ship=({s.x:F2},{s.z:F2}) heading={ship.transform.rotation.eulerAngles.y:F0}" : "ship=none heading=none")
+    return $"t={Time.time:F2} lives={manager.lives} planet={(planet ? planet.hitPoints : "destroyed")} "
+        + (ship ? $"ship=({ship.position.x:F2},{ship.position.z:F2}) heading={ship.rotation.eulerAngles.y:F0}" : "ship=none heading=none")
         + $" asteroids={Count<AsteroidController>()} enemies={Count<EnemyController>()} bullets={Count<Bullet>()}"
         + $" explosions={Count<SpriteController>()} camera=({cam.x:F2},{cam.z:F2})"
         + $" title={title.GetComponent<CanvasGroup>().alpha:F2} {(title.isActiveAndEnabled ? "shown" : "hidden")}"

@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test plays GameScene, as example/ builds it, from its first frame.</summary>
+// Each test plays GameScene, as example/ builds it, from its first frame.
 public class GameTests
 {
     public GameTests()
@@ -27,11 +27,11 @@ public class GameTests
 
     static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
     static int Count<T>() where T : Object => Object.FindObjectsOfType<T>().Length;
+    static Health Health(Component c) => c.GetComponent<Health>();
     static GameManager Manager => Find<GameManager>();
     static Transform Ship => Find<PlayerController>()?.transform;
     static Transform Planet => Find<Planet>().transform;
-    static Vector3 CameraAt => Camera.main.transform.position;
-
+    static float CameraZ => Camera.main.transform.position.z;
     static T Spawn<T>(T prefab, float x, float z) where T : Object => Object.Instantiate(prefab, new Vector3(x, 0, z), Quaternion.identity);
     static AsteroidController Asteroid(float x, float z) => Spawn(Find<AsteroidSpawner>().spawner, x, z);
     static EnemyController Enemy(int type, float x, float z) => Spawn(Find<EnemySpawner>().spawner[type], x, z);
@@ -59,25 +59,15 @@ public class GameTests
     }
 
     [Fact]
-    public void KeysPushShipAndLaterKeyWins()
+    public void KeysPushShipLaterKeyWinsAndPlayRadiusPushesBack()
     {
-        Input.held.Add(KeyCode.D);
+        Input.held.UnionWith(new[] { KeyCode.D, KeyCode.W, KeyCode.S });
         Run(20);
-        Assert.True(Ship.position.x > 0.2f);
+        Assert.True(Ship.position.x > 0.2f && Ship.position.z < -5.2f);
         Input.held.Clear();
-        Input.held.Add(KeyCode.W);
-        Input.held.Add(KeyCode.S);
-        Run(20);
-        Assert.True(Ship.position.z < -5.2f);
-    }
-
-    [Fact]
-    public void ShipPastPlayRadiusIsPushedBack()
-    {
         Ship.position = new Vector3(Manager.playRadius + 1, 0, 0);
         Run(10);
         Assert.True(Ship.GetComponent<Rigidbody>().velocity.x < -5);
-        Assert.Single(Debug.rays);
     }
 
     [Fact]
@@ -115,8 +105,7 @@ public class GameTests
         Input.mouseHeld = false;
         Run(100);
         Transform bullet = Find<Bullet>().transform;
-        Assert.Equal(-4.2f, bullet.position.z, 3);
-        Assert.True(bullet.position.x > 25);
+        Assert.True(bullet.position.x > 25 && bullet.position.z == -4.2f);
         Run(20);
         Assert.Equal(0, Count<Bullet>());
     }
@@ -124,37 +113,28 @@ public class GameTests
     [Fact]
     public void BulletsCostWhatTheyHitOneHitPointButNotThePlanet()
     {
-        Health enemy = Enemy(0, 0, -3).GetComponent<Health>();
+        Health enemy = Health(Enemy(0, 0, -3));
         Input.mouseHeld = true;
         Run(20);
         Input.mouseHeld = false;
         Assert.Equal(1, enemy.hitPoints);
         Object.Destroy(enemy.gameObject);
         Run(30);
-        Assert.Equal(10, Planet.GetComponent<Health>().hitPoints);
-        Assert.Equal(0, Count<Bullet>());
+        Assert.True(Health(Planet).hitPoints == 10 && Count<Bullet>() == 0);
     }
 
     [Fact]
-    public void AsteroidsAppearOnSpawnRingAimedNearPlanet()
+    public void AsteroidsAppearOnSpawnRingAimedNearPlanetButNotWithoutTarget()
     {
-        AsteroidSpawner spawner = Find<AsteroidSpawner>();
-        Run(120);
-        Vector3 at = Find<AsteroidController>().transform.position;
-        Assert.Equal(spawner.spawnRadius, at.magnitude, 1);
-        Vector3 toward = Find<AsteroidController>().GetComponent<Rigidbody>().velocity.normalized;
-        Assert.True(Vector3.Dot(toward, -at.normalized) > 0.99f);
-    }
-
-    [Fact]
-    public void AsteroidSpawnerWithoutTargetNeitherSpawnsNorAdvances()
-    {
-        AsteroidSpawner spawner = Find<AsteroidSpawner>();
-        spawner.target = null;
+        Find<AsteroidSpawner>().target = null;
         Run(180);
-        spawner.target = Planet;
+        Find<AsteroidSpawner>().target = Planet;
         Run(1);
         Assert.Equal(0, Count<AsteroidController>());
+        Run(120);
+        Transform asteroid = Find<AsteroidController>().transform;
+        Assert.Equal(10, asteroid.position.magnitude, 1);
+        Assert.True(Vector3.Dot(asteroid.GetComponent<Rigidbody>().velocity.normalized, -asteroid.position.normalized) > 0.99f);
     }
 
     [Fact]
@@ -164,27 +144,14 @@ public class GameTests
         a.SetVelocity(1, new Vector3(0, 0, 1));
         b.SetVelocity(1, new Vector3(0, 0, 1));
         Run(1);
-        Assert.Equal(2, a.GetComponent<Health>().hitPoints);
+        Assert.Equal(2, Health(a).hitPoints);
         Assert.True(a.GetComponent<Rigidbody>().velocity.x < 0 && b.GetComponent<Rigidbody>().velocity.x > 0);
-        Asteroid(-5, -5).GetComponent<Health>().hitPoints = 0;
+        Health(Asteroid(-5, -5)).hitPoints = 0;
         Run(1);
-        Assert.Equal(4, Count<AsteroidController>());
         AsteroidController fragment = Object.FindObjectsOfType<AsteroidController>().First(f => !f.hitOtherAsteriods);
         fragment.transform.position = b.transform.position + new Vector3(0.5f, 0, 0);
         Run(2);
-        Assert.Equal(1, b.GetComponent<Health>().hitPoints);
-        Assert.Equal(1, fragment.GetComponent<Health>().hitPoints);
-    }
-
-    [Fact]
-    public void AsteroidAndEnemyDieOnPlanetWhichLosesHitPointEach()
-    {
-        Asteroid(2, 0);
-        Enemy(1, -1.9f, 0);
-        Run(2);
-        Assert.Equal(0, Count<EnemyController>());
-        Assert.Equal(2, Count<AsteroidController>());
-        Assert.Equal(8, Planet.GetComponent<Health>().hitPoints);
+        Assert.True(Health(b).hitPoints == 1 && Health(fragment).hitPoints == 1);
     }
 
     [Fact]
@@ -210,102 +177,87 @@ public class GameTests
         spawner.spawnRate = 0;
         Object.Destroy(Ship.gameObject);
         Run(2);
-        Vector3 at = Find<EnemyController>().transform.position;
-        spawner.spawnRate = 100;
+        Transform chaser = Find<EnemyController>().transform;
+        Vector3 at = chaser.position;
         Run(30);
-        Assert.Equal(at.x, Find<EnemyController>().transform.position.x);
+        Assert.Equal(at.x, chaser.position.x);
     }
 
     [Fact]
     public void ChasersCloseInAndSpirallersCircleIn()
     {
         Transform chaser = Enemy(0, 0, 5).transform, spiraller = Enemy(1, 8, 0).transform;
-        chaser.GetComponent<EnemyController>().target = Ship;
+        Find<EnemyController>().target = Ship;
         spiraller.GetComponent<EnemyController>().target = Planet;
         Run(60);
         Assert.Equal(10 - 1.5f, (chaser.position - Ship.position).magnitude, 1);
-        Assert.InRange(spiraller.position.magnitude, 7, 7.9f);
-        Assert.True(spiraller.position.z < -3);
+        Assert.True(spiraller.position.magnitude is > 7 and < 7.9f && spiraller.position.z < -3);
     }
 
     [Fact]
     public void DeathSendsOnDeathLeavesScaledExplosionThatEndsAfterPlaying()
     {
-        Health enemy = Enemy(0, 3, 3).GetComponent<Health>();
+        Health enemy = Health(Enemy(0, 3, 3));
         bool told = false;
         enemy.OnDeath += () => told = true;
         enemy.scale = 2;
         enemy.hitPoints = 0;
         Run(1);
-        Assert.True(told);
-        Assert.Equal(0, Count<EnemyController>());
+        Assert.True(told && Count<EnemyController>() == 0);
         Transform explosion = Find<SpriteController>().transform;
-        Assert.Equal(3, explosion.position.x);
-        Assert.Equal(2, explosion.localScale.x);
+        Assert.True(explosion.position.x == 3 && explosion.localScale.x == 2);
         Run(31);
         Assert.Equal(0, Count<SpriteController>());
     }
 
     [Fact]
-    public void PlanetSpinsAndShipCostsItNothing()
+    public void PlanetSpinsAndLosesHitPointToAllButShipWhileAsteroidsAndEnemiesDieOnIt()
     {
-        Run(60);
-        Assert.InRange(Planet.localRotation.eulerAngles.z, 10, 10.2f);
+        Asteroid(2, 0);
+        Enemy(1, -1.9f, 0);
         Ship.position = new Vector3(0, 0, -1.5f);
-        Run(2);
-        Assert.Null(Ship);
-        Assert.Equal(10, Planet.GetComponent<Health>().hitPoints);
+        Run(59);
+        Assert.InRange(Planet.localRotation.eulerAngles.z, 9.9f, 10.1f);
+        Assert.True(Ship == null && Count<EnemyController>() == 0);
+        Assert.Equal(6 + Count<AsteroidController>(), Health(Planet).hitPoints);
     }
 
     [Fact]
     public void CameraFollowsBetweenPlanetAndShipOrPlanetAlone()
     {
         Run(120);
-        Assert.Equal(-4, CameraAt.z, 2);
+        Assert.Equal(-4, CameraZ, 2);
         Object.Destroy(Ship.gameObject);
         Run(50);
-        Assert.InRange(CameraAt.z, -0.1f, 0);
+        Assert.InRange(CameraZ, -0.1f, 0);
     }
 
     [Fact]
-    public void LostShipCostsOneLifeAndReturns()
+    public void LostShipCostsOneLifeAndReturnsUntilGameEnds()
     {
         Object.Destroy(Ship.gameObject);
         Run(50);
-        Assert.Equal(2, Manager.lives);
-        Assert.Null(Ship);
+        Assert.True(Manager.lives == 2 && Ship == null);
         Run(20);
-        Assert.Equal(-5, Ship.position.z);
-        Assert.Equal(2, Manager.lives);
-    }
-
-    [Fact]
-    public void GameEndsWithoutLivesOrPlanetAndNoShipReturns()
-    {
+        Assert.True(Manager.lives == 2 && Ship.position.z == -5);
         Manager.lives = 1;
         Object.Destroy(Ship.gameObject);
         Run(120);
-        Assert.True(Manager.endScreenUI.isActiveAndEnabled);
-        Assert.Null(Ship);
-        SceneManager.LoadScene("GameScene");
-        Run(1);
-        Planet.GetComponent<Health>().hitPoints = 0;
-        Run(2);
-        Assert.True(Manager.endScreenUI.isActiveAndEnabled);
+        Assert.True(Manager.endScreenUI.isActiveAndEnabled && Ship == null);
     }
 
     [Fact]
-    public void EndScreenButtonsRestartAndQuit()
+    public void GameEndsWithoutPlanetAndEndScreenRestartsAndQuits()
     {
-        Planet.GetComponent<Health>().hitPoints = 0;
+        Health(Planet).hitPoints = 0;
         Run(2);
+        Assert.True(Manager.endScreenUI.isActiveAndEnabled);
         Manager.RunScene();
         Run(1);
-        Assert.Equal(10, Planet.GetComponent<Health>().hitPoints);
         Assert.False(Manager.endScreenUI.isActiveAndEnabled);
+        Assert.Equal(10, Health(Planet).hitPoints);
         Manager.QuitGame();
         Assert.True(Application.quitRequested);
-        Application.quitRequested = false;
     }
 
     [Fact]

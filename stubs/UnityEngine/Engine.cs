@@ -1,5 +1,5 @@
-// A stand-in for the Unity engine's frame loop, time and input, which can't be had here: see
-// README.md.
+// A stand-in for the Unity engine's frame loop, physics, time and input, which can't be had here:
+// see README.md.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,18 +7,16 @@ using System.Reflection;
 
 namespace UnityEngine;
 
-/// <summary>The host's part: runs frames, sends the messages and draws the scene view.</summary>
+// The host's part: runs frames, sends the messages and draws the scene view.
 public static class Engine
 {
     internal static readonly List<GameObject> doomed = new();
     static HashSet<(Collider, Collider)> touching = new();
-    static readonly Dictionary<(Type, string), MethodInfo> methods = new();
 
     public static void Frame(float deltaTime)
     {
         Time.deltaTime = deltaTime;
         Time.time += deltaTime;
-        Debug.rays.Clear();
         Physics(deltaTime);
         foreach (MonoBehaviour b in Behaviours().Where(b => !b.started))
         {
@@ -36,7 +34,7 @@ public static class Engine
         Input.mouseWasHeld = Input.mouseHeld;
     }
 
-    /// <summary>The scene view: clears what Gizmos recorded, then sends OnDrawGizmos.</summary>
+    // The scene view: clears what Gizmos recorded, then sends OnDrawGizmos.
     public static void DrawGizmos()
     {
         Gizmos.lines.Clear();
@@ -63,10 +61,7 @@ public static class Engine
     {
         if (!b || !b.isActiveAndEnabled)
             return;
-        Type type = b.GetType();
-        if (!methods.TryGetValue((type, message), out MethodInfo m))
-            methods[(type, message)] = m = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        m?.Invoke(b, args);
+        b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(b, args);
     }
 
     internal static void SendAll(GameObject g, string message, params object[] args)
@@ -82,17 +77,14 @@ public static class Engine
         SendAll(g, "OnDisable");
         foreach (Transform child in g.transform.children.ToArray())
             Remove(child.gameObject);
-        g.transform.parent?.children.Remove(g.transform);
         g.destroyed = true;
         foreach (Component c in g.components)
             c.destroyed = true;
         GameObject.all.Remove(g);
     }
 
-    /// <summary>
-    /// Rigidbodies move by their velocity; colliders whose spheres begin to overlap send
-    /// OnTriggerEnter when either is a trigger, else OnCollisionEnter, to both objects.
-    /// </summary>
+    // Rigidbodies move by their velocity; spheres that begin to overlap send OnTriggerEnter when
+    // either is a trigger, else OnCollisionEnter, to both objects.
     static void Physics(float dt)
     {
         foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
@@ -100,7 +92,6 @@ public static class Engine
             rb.velocity = (rb.velocity + rb.force * dt) * Mathf.Clamp01(1 - rb.drag * dt);
             rb.force = new Vector3();
             rb.transform.position += rb.velocity * dt;
-            rb.transform.rotation = Quaternion.Euler(rb.angularVelocity * (Mathf.Rad2Deg * dt)) * rb.transform.rotation;
         }
         SphereCollider[] all = Object.FindObjectsOfType<SphereCollider>();
         HashSet<(Collider, Collider)> now = new();
@@ -134,7 +125,7 @@ public static class Time
 
 public enum KeyCode { A, D, S, W }
 
-/// <summary>What the keyboard and mouse hold; the host sets it before each frame.</summary>
+// What the keyboard and mouse hold; the host sets it before each frame.
 public static class Input
 {
     public static readonly HashSet<KeyCode> held = new();
@@ -152,4 +143,58 @@ public static class Application
     public static bool quitRequested;
 
     public static void Quit() { quitRequested = true; }
+}
+
+
+public enum ForceMode { Force, VelocityChange }
+
+public class Rigidbody : Component
+{
+    public Vector3 velocity, angularVelocity;
+    public float drag;
+    internal Vector3 force;
+
+    // A force acts over the next physics step (mass 1); a velocity change at once.
+    public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
+    {
+        if (mode == ForceMode.VelocityChange)
+            velocity += f;
+        else
+            force += f;
+    }
+}
+
+public class Collider : Component
+{
+    public bool isTrigger;
+}
+
+public class SphereCollider : Collider
+{
+    public float radius = 0.5f;
+}
+
+public struct ContactPoint
+{
+    public Vector3 point;
+}
+
+public class Collision
+{
+    readonly Vector3 point;
+
+    internal Collision(GameObject other, Vector3 point)
+    {
+        gameObject = other;
+        this.point = point;
+    }
+
+    public GameObject gameObject { get; }
+
+    // One contact, on the line between the centres.
+    public int GetContacts(ContactPoint[] contacts)
+    {
+        contacts[0].point = point;
+        return 1;
+    }
 }

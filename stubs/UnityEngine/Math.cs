@@ -1,4 +1,5 @@
 // A stand-in for the Unity engine's math types, which can't be had here: see README.md.
+using M = System.MathF;
 using N = System.Numerics;
 
 namespace UnityEngine;
@@ -23,9 +24,6 @@ public struct Vector3
     public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
     public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-
-    internal N.Vector3 n => new N.Vector3(x, y, z);
-    internal static Vector3 From(N.Vector3 v) => new Vector3(v.X, v.Y, v.Z);
 }
 
 public struct Vector2
@@ -34,8 +32,14 @@ public struct Vector2
 
     public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-    public float magnitude => Mathf.Sqrt(x * x + y * y);
-    public Vector2 normalized => magnitude > 1e-5f ? this * (1 / magnitude) : new Vector2();
+    public Vector2 normalized
+    {
+        get
+        {
+            Vector3 n = new Vector3(x, y, 0).normalized;
+            return new Vector2(n.x, n.y);
+        }
+    }
     public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
 }
 
@@ -47,7 +51,7 @@ public struct Quaternion
 
     public static Quaternion identity => new Quaternion(N.Quaternion.Identity);
 
-    /// <summary>Turns z degrees about z first, then x about x, then y about y.</summary>
+    // Turns z degrees about z first, then x about x, then y about y.
     public static Quaternion Euler(Vector3 e) =>
         new Quaternion(N.Quaternion.CreateFromYawPitchRoll(e.y * Mathf.Deg2Rad, e.x * Mathf.Deg2Rad, e.z * Mathf.Deg2Rad));
 
@@ -56,8 +60,8 @@ public struct Quaternion
         get
         {
             Vector3 f = this * new Vector3(0, 0, 1), u = this * Vector3.up, r = this * new Vector3(1, 0, 0);
-            return new Vector3(Wrap(System.MathF.Asin(System.Math.Clamp(-f.y, -1, 1))),
-                Wrap(System.MathF.Atan2(f.x, f.z)), Wrap(System.MathF.Atan2(r.y, u.y)));
+            return new Vector3(Wrap(M.Asin(System.Math.Clamp(-f.y, -1, 1))),
+                Wrap(M.Atan2(f.x, f.z)), Wrap(M.Atan2(r.y, u.y)));
         }
     }
 
@@ -79,15 +83,19 @@ public struct Quaternion
     public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => new Quaternion(N.Quaternion.Slerp(a.q, b.q, Mathf.Clamp01(t)));
     public static Quaternion Inverse(Quaternion a) => new Quaternion(N.Quaternion.Conjugate(a.q));
     public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(a.q * b.q);
-    public static Vector3 operator *(Quaternion a, Vector3 v) => Vector3.From(N.Vector3.Transform(v.n, a.q));
+    public static Vector3 operator *(Quaternion a, Vector3 v)
+    {
+        N.Vector3 turned = N.Vector3.Transform(new N.Vector3(v.x, v.y, v.z), a.q);
+        return new Vector3(turned.X, turned.Y, turned.Z);
+    }
 }
 
 public static class Mathf
 {
-    public const float Deg2Rad = System.MathF.PI / 180, Rad2Deg = 180 / System.MathF.PI;
-    public static float Sin(float f) => System.MathF.Sin(f);
-    public static float Cos(float f) => System.MathF.Cos(f);
-    public static float Sqrt(float f) => System.MathF.Sqrt(f);
+    public const float Deg2Rad = M.PI / 180, Rad2Deg = 180 / M.PI;
+    public static float Sin(float f) => M.Sin(f);
+    public static float Cos(float f) => M.Cos(f);
+    public static float Sqrt(float f) => M.Sqrt(f);
     public static float Clamp01(float f) => System.Math.Clamp(f, 0, 1);
 }
 
@@ -97,13 +105,13 @@ public static class Random
 
     public static void InitState(int seed) { rng = new System.Random(seed); }
     public static float Range(float min, float max) => min + (max - min) * (float)rng.NextDouble();
-    public static int Range(int min, int max) => max > min ? rng.Next(min, max) : min;
+    public static int Range(int min, int max) => rng.Next(min, max);
 
     public static Vector2 insideUnitCircle
     {
         get
         {
-            float a = Range(0, 2 * System.MathF.PI), r = Mathf.Sqrt(Range(0f, 1f));
+            float a = Range(0, 2 * M.PI), r = Mathf.Sqrt(Range(0f, 1f));
             return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r);
         }
     }
@@ -119,24 +127,15 @@ public struct Ray
 
 public struct Plane
 {
-    Vector3 normal;
-    float distance;
+    Vector3 normal, point;
 
-    public Plane(Vector3 inNormal, Vector3 inPoint)
-    {
-        normal = inNormal.normalized;
-        distance = -Vector3.Dot(normal, inPoint);
-    }
+    public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal; point = inPoint; }
 
-    /// <summary>True when the ray meets the plane ahead of its origin; enter is how far along.</summary>
+    // True when the ray meets the plane ahead of its origin; enter is how far along.
     public bool Raycast(Ray ray, out float enter)
     {
-        float along = Vector3.Dot(ray.direction, normal);
-        enter = 0;
-        if (System.MathF.Abs(along) < 1e-6f)
-            return false;
-        enter = (-Vector3.Dot(ray.origin, normal) - distance) / along;
-        return enter > 0;
+        enter = Vector3.Dot(point - ray.origin, normal) / Vector3.Dot(ray.direction, normal);
+        return float.IsFinite(enter) && enter > 0;
     }
 }
 

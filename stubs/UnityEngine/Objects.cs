@@ -1,5 +1,5 @@
-// A stand-in for the Unity engine's objects, components and prefab copies, which can't be had here:
-// see README.md.
+// A stand-in for the Unity engine's objects, components and prefab copies, camera, UI, animation and
+// gizmos, which can't be had here: nothing is rendered; see README.md.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,10 +17,8 @@ public class Object
     public static bool operator !=(Object a, Object b) => !(a == b);
     public static implicit operator bool(Object o) => Live(o) != null;
 
-    /// <summary>
-    /// Copies the original's whole hierarchy: a new component of each type with its public fields,
-    /// references into the hierarchy pointed at the copies. The copy is active and gets OnEnable at once.
-    /// </summary>
+    // Copies the whole hierarchy with the components' public fields, references into it pointed at
+    // the copies; the copy is active and gets OnEnable at once.
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
     {
         Dictionary<Object, Object> map = new();
@@ -53,7 +51,7 @@ public class Object
         return to;
     }
 
-    /// <summary>Destroys the object, with its children, at the end of the frame.</summary>
+    // Destroys the object, with its children, at the end of the frame.
     public static void Destroy(Object obj) => Engine.doomed.Add((GameObject)obj);
 
     public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
@@ -147,10 +145,109 @@ public class Transform : Component
     }
 }
 
-[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 public sealed class RequireComponent : Attribute
 {
     public readonly Type type;
 
     public RequireComponent(Type type) { this.type = type; }
+}
+
+
+// An orthographic camera on an 800x600 screen.
+public class Camera : Behaviour
+{
+    public float orthographicSize = 5;
+
+    public static Camera main => Object.FindObjectOfType<Camera>();
+
+    public Ray ScreenPointToRay(Vector3 pixel)
+    {
+        float unitsPerPixel = 2 * orthographicSize / 600;
+        Quaternion r = transform.rotation;
+        Vector3 offset = new Vector3((pixel.x - 400) * unitsPerPixel, (pixel.y - 300) * unitsPerPixel, 0);
+        return new Ray(transform.position + r * offset, r * new Vector3(0, 0, 1));
+    }
+}
+
+public class Canvas : Behaviour { }
+
+public class CanvasGroup : Component
+{
+    public float alpha = 1;
+}
+
+public struct Keyframe
+{
+    public float time, value;
+
+    public Keyframe(float time, float value) { this.time = time; this.value = value; }
+}
+
+// Straight lines between the keys, flat past the ends.
+public class AnimationCurve
+{
+    readonly Keyframe[] keys;
+
+    public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+    public float Evaluate(float time)
+    {
+        if (time <= keys[0].time)
+            return keys[0].value;
+        for (int i = 1; i < keys.Length; i++)
+            if (time <= keys[i].time)
+            {
+                Keyframe a = keys[i - 1], b = keys[i];
+                return a.value + (b.value - a.value) * (time - a.time) / (b.time - a.time);
+            }
+        return keys[keys.Length - 1].value;
+    }
+}
+
+public class LineRenderer : Component
+{
+    Vector3[] points = new Vector3[0];
+    public bool useWorldSpace = true;
+
+    public int positionCount
+    {
+        get => points.Length;
+        set => System.Array.Resize(ref points, value);
+    }
+
+    public void SetPosition(int index, Vector3 position) { points[index] = position; }
+    public Vector3 GetPosition(int index) => points[index];
+}
+
+// Plays one state of the given length, in seconds, from when it was made.
+public class Animator : Behaviour
+{
+    public float length = 1;
+    readonly float born = Time.time;
+
+    public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) =>
+        new AnimatorStateInfo { normalizedTime = (Time.time - born) / length };
+}
+
+public struct AnimatorStateInfo
+{
+    public float normalizedTime;
+}
+
+// Records what is drawn in the scene view.
+public static class Gizmos
+{
+    public static Color color;
+    public static readonly List<(Vector3, Vector3)> lines = new(), rays = new();
+    public static readonly List<(Vector3, float)> spheres = new();
+
+    public static void DrawLine(Vector3 from, Vector3 to) { lines.Add((from, to)); }
+    public static void DrawRay(Vector3 from, Vector3 direction) { rays.Add((from, direction)); }
+    public static void DrawWireSphere(Vector3 center, float radius) { spheres.Add((center, radius)); }
+}
+
+public static class Debug
+{
+    // Draws in the game view, which nothing shows here.
+    public static void DrawRay(Vector3 start, Vector3 direction) { }
 }

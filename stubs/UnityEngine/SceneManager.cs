@@ -6,7 +6,7 @@ namespace UnityEngine.SceneManagement;
 
 public static class SceneManager
 {
-    /// <summary>The scenes in the build, each by the code that builds it.</summary>
+    // The scenes in the build, each by the code that builds it.
     public static readonly Dictionary<string, Action> scenes = new();
 
     public static void LoadScene(string sceneName) => Engine.Load(scenes[sceneName]);
