@@ -116,10 +116,11 @@ public class GameTests
         Health enemy = Health(Enemy(0, 0, -3));
         Input.mouseHeld = true;
         Run(20);
-        Input.mouseHeld = false;
         Assert.Equal(1, enemy.hitPoints);
         Object.Destroy(enemy.gameObject);
-        Run(30);
+        Run(15);
+        Input.mouseHeld = false;
+        Run(15);
         Assert.True(Health(Planet).hitPoints == 10 && Count<Bullet>() == 0);
     }
 
