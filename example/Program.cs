@@ -1,5 +1,4 @@
-// The host's part: loads GameScene, then plays an input script from standard input, a command a
-// line, and prints the state after each (see README.md).
+// The host's part: plays GameScene from the input script on standard input (see README.md).
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -33,13 +32,9 @@ while (!Application.quitRequested && (line = Console.ReadLine()) != null)
             Engine.DrawGizmos();
             Console.WriteLine($"gizmos: lines={Gizmos.lines.Count} rays={Gizmos.rays.Count} spheres={Gizmos.spheres.Count}");
         }
-        else
-        {
-            frames = 0;
-            // The end screen's buttons, restart and quit, can be pressed only while it shows.
-            if (manager.endScreenUI.isActiveAndEnabled)
-                if (words[i] == "quit") manager.QuitGame(); else if (words[i] == "restart") manager.RunScene();
-        }
+        // The end screen's buttons, restart and quit, can be pressed only while it shows.
+        else if (manager.endScreenUI.isActiveAndEnabled)
+            if (words[i] == "quit") manager.QuitGame(); else if (words[i] == "restart") manager.RunScene();
     for (int f = 0; f < frames; f++)
         Engine.Frame(1 / 60f);
     Console.WriteLine(State());
@@ -52,12 +47,13 @@ static string State()
     Health planet = Object.FindObjectOfType<Planet>()?.GetComponent<Health>();
     Vector3 cam = Camera.main.transform.position;
     Canvas title = manager.startScreenUI;
+    LineRenderer ring = manager.GetComponent<LineRenderer>();
     return $"t={Time.time:F2} lives={manager.lives} planet={(planet ? planet.hitPoints : "destroyed")} "
         + (ship ? $"ship=({ship.position.x:F2},{ship.position.z:F2}) heading={ship.rotation.eulerAngles.y:F0}" : "ship=none heading=none")
         + $" asteroids={Count<AsteroidController>()} enemies={Count<EnemyController>()} bullets={Count<Bullet>()}"
         + $" explosions={Count<SpriteController>()} camera=({cam.x:F2},{cam.z:F2})"
         + $" title={title.GetComponent<CanvasGroup>().alpha:F2} {(title.isActiveAndEnabled ? "shown" : "hidden")}"
-        + $" end={(manager.endScreenUI.isActiveAndEnabled ? "on" : "off")}";
+        + $" end={(manager.endScreenUI.isActiveAndEnabled ? "on" : "off")} ring={ring.positionCount}@{(ring.positionCount > 0 ? ring.GetPosition(0).magnitude : 0):F2}";
 }
 
 static int Count<T>() where T : Object => Object.FindObjectsOfType<T>().Length;
