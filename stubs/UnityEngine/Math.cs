@@ -65,11 +65,7 @@ public struct Quaternion
         }
     }
 
-    static float Wrap(float radians)
-    {
-        float d = radians * Mathf.Rad2Deg % 360;
-        return d < 0 ? d + 360 : d;
-    }
+    static float Wrap(float radians) => (radians * Mathf.Rad2Deg + 360) % 360;
 
     public static Quaternion LookRotation(Vector3 forward, Vector3 up)
     {
