@@ -145,7 +145,6 @@ public static class Application
     public static void Quit() { quitRequested = true; }
 }
 
-
 public enum ForceMode { Force, VelocityChange }
 
 public class Rigidbody : Component
