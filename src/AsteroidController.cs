@@ -77,7 +77,7 @@ public class AsteroidController : MonoBehaviour
                 Vector2 c = Random.insideUnitCircle;
                 Vector3 p = new Vector3(c.x, 0, c.y);
                 AsteroidController asteroid = Instantiate(spawnOnDeath[i], transform.position + p, Quaternion.identity);
-                asteroid.SetVelocity(speed*0.9f, p);
+                asteroid.SetVelocity(speed*0.9f, p.normalized);
                 // Fragments spawn within one unit, fly outward at 90% speed and take no damage
                 // from hitting other asteroids.
                 asteroid.hitOtherAsteriods = false;

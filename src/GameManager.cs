@@ -48,7 +48,7 @@ public class GameManager : MonoBehaviour
             CanvasGroup group = startScreenUI.GetComponent<CanvasGroup>();
             // Alpha follows the curve, keyed by the time since the start screen appeared.
             group.alpha = startScreenAlpha.Evaluate(alphaTimer);
-            if(group.alpha < 0)
+            if(startScreenAlpha.Evaluate(alphaTimer) < 0)
                 group.gameObject.SetActive(false);
         }
 

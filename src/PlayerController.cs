@@ -40,7 +40,7 @@ public class PlayerController : MonoBehaviour
         if (Input.GetKey(KeyCode.A))
             dir.x = -speed;
 
-        rb.AddForce(dir * speed);
+        rb.AddForce(dir);
 
         GameManager gameManager = FindObjectOfType<GameManager>();
         // Outside playRadius from the world origin, a force of 80 pushes the ship back toward the

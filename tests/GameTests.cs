@@ -63,7 +63,7 @@ public class GameTests
     {
         Input.held.UnionWith(new[] { KeyCode.D, KeyCode.W, KeyCode.S });
         Run(20);
-        Assert.True(Ship.position.x > 0.2f && Ship.position.z < -5.2f);
+        Assert.True(Ship.position.x > 0.1f && Ship.position.z < -5.1f);
         Input.held.Clear();
         Ship.position = new Vector3(Manager.playRadius + 1, 0, 0);
         Run(10);

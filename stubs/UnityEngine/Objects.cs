@@ -173,7 +173,8 @@ public class Canvas : Behaviour { }
 
 public class CanvasGroup : Component
 {
-    public float alpha = 1;
+    float a = 1;
+    public float alpha { get => a; set => a = Mathf.Clamp01(value); }
 }
 
 public struct Keyframe
