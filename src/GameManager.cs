@@ -47,8 +47,9 @@ public class GameManager : MonoBehaviour
             alphaTimer += Time.deltaTime;
             CanvasGroup group = startScreenUI.GetComponent<CanvasGroup>();
             // Alpha follows the curve, keyed by the time since the start screen appeared.
-            group.alpha = startScreenAlpha.Evaluate(alphaTimer);
-            if(startScreenAlpha.Evaluate(alphaTimer) < 0)
+            float alpha = startScreenAlpha.Evaluate(alphaTimer);
+            group.alpha = alpha;
+            if(alpha < 0)
                 group.gameObject.SetActive(false);
         }
 
