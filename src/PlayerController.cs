@@ -55,8 +55,6 @@ public class PlayerController : MonoBehaviour
 
     void Rotate()
     {
-        Vector3 pos = transform.position;
-
         Ray r = Camera.main.ScreenPointToRay(Input.mousePosition);
         float mDist;
         if (mousePlane.Raycast(r, out mDist))
