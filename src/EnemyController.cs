@@ -31,9 +31,9 @@ public class EnemyController : MonoBehaviour
     {
         if (target)
         {
-            Vector3 pos = (target.position - transform.position).normalized;
-            transform.position += pos * forwardSpeed * Time.deltaTime;
-            transform.rotation = Quaternion.LookRotation(pos.normalized, Vector3.up);
+            Vector3 dir = (target.position - transform.position).normalized;
+            transform.position += dir * forwardSpeed * Time.deltaTime;
+            transform.rotation = Quaternion.LookRotation(dir.normalized, Vector3.up);
         }
     }
 
