@@ -100,7 +100,10 @@ public static class Engine
             {
                 SphereCollider a = all[i], b = all[j];
                 Vector3 pa = a.transform.position, pb = b.transform.position;
-                if ((pb - pa).magnitude >= a.radius + b.radius || !now.Add((a, b)) || touching.Contains((a, b)))
+                if ((pb - pa).magnitude >= a.radius + b.radius)
+                    continue;
+                now.Add((a, b));
+                if (touching.Contains((a, b)))
                     continue;
                 if (a.isTrigger || b.isTrigger)
                 {
