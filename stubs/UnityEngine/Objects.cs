@@ -152,7 +152,6 @@ public sealed class RequireComponent : Attribute
     public RequireComponent(Type type) { this.type = type; }
 }
 
-
 // An orthographic camera on an 800x600 screen.
 public class Camera : Behaviour
 {
